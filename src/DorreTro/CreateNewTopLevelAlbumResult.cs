@@ -1,0 +1,37 @@
+namespace IxriTix.DorreTro {
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/")]
+    public class CreateNewTopLevelAlbumResult : APIResult {
+        
+        private CreateNewTopLevelAlbumResultCodes actionResponseField;
+        
+        public CreateNewTopLevelAlbumResultCodes ActionResponse {
+            get {
+                return this.actionResponseField;
+            }
+            set {
+                this.actionResponseField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/")]
+    public enum CreateNewTopLevelAlbumResultCodes {
+        
+        /// <remarks/>
+        OK,
+        
+        /// <remarks/>
+        API_ERROR,
+        
+        /// <remarks/>
+        BAD_ALBUMDETAILS
+    }
+}

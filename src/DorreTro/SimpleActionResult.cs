@@ -1,0 +1,34 @@
+namespace IxriTix.DorreTro {
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/")]
+    public class SimpleActionResult : APIResult {
+        
+        private SimpleActionResultCodes actionResponseField;
+        
+        public SimpleActionResultCodes ActionResponse {
+            get {
+                return this.actionResponseField;
+            }
+            set {
+                this.actionResponseField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.6.1067.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.SoapTypeAttribute(Namespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/")]
+    public enum SimpleActionResultCodes {
+        
+        /// <remarks/>
+        OK,
+        
+        /// <remarks/>
+        API_ERROR
+    }
+}
