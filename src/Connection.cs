@@ -1002,7 +1002,7 @@ namespace IxriTix
 
         #region JobManager Private Types
 
-        private class JobManagerImp : IJobManager
+        internal class JobManagerImp : IJobManager
         {
             private Connection _connection;
 
@@ -1378,7 +1378,7 @@ namespace IxriTix
             }
             #region Jobs
 
-            private abstract class InternalJob : IJob
+            internal abstract class InternalJob : IJob
             {
                 protected JobStatus _status;
 
