@@ -228,6 +228,14 @@ namespace IxriTix
 
         #region Local tree
 
+        /// <summary>
+        /// A node whose children have not been read yet holds one placeholder child with no name.
+        /// </summary>
+        private static bool IsLoaded(TreeNode node)
+        {
+            return !(node.Nodes.Count == 1 && node.Nodes[0].Name == String.Empty);
+        }
+
         private TreeNode LocalNode(DirectoryInfo directory, string imageKey)
         {
             TreeNode node = new TreeNode(directory.Name);
@@ -241,7 +249,7 @@ namespace IxriTix
         private void localTree_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             DirectoryInfo directory = e.Node.Tag as DirectoryInfo;
-            if (directory == null || e.Node.Nodes.Count != 1 || e.Node.Nodes[0].Name != String.Empty)
+            if (directory == null || IsLoaded(e.Node))
                 return;
 
             List<FileSystemInfo> entries;
@@ -310,11 +318,6 @@ namespace IxriTix
             _serverNode.Expand();
             serverTree.SelectedNode = _serverNode;
             UpdateButtons();
-        }
-
-        private static bool IsLoaded(TreeNode node)
-        {
-            return !(node.Nodes.Count == 1 && node.Nodes[0].Name == String.Empty);
         }
 
         /// <summary>
@@ -528,6 +531,7 @@ namespace IxriTix
             {
                 _newFolderNode = null;
                 TreeNode parent = node.Parent;
+                serverTree.SelectedNode = parent;
                 node.Remove();
                 string name = e.Label ?? node.Text;
                 if (parent == _serverNode)

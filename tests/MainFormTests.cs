@@ -21,6 +21,8 @@ namespace IxriTix.Tests
         private readonly string _local = Path.Combine(Path.GetTempPath(), "local-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> _dialogs = new List<string>();
         private readonly System.Windows.Forms.Timer _answerDialogs = new System.Windows.Forms.Timer { Interval = 100 };
+        private readonly RegistrySettings _registry = RegistrySettings.Default;
+        private readonly object[] _saved;
         private mainForm _form;
 
         public MainFormTests()
@@ -28,12 +30,14 @@ namespace IxriTix.Tests
             Directory.CreateDirectory(Path.Combine(_local, "Holiday"));
             File.WriteAllText(Path.Combine(_local, "Holiday", "a.txt"), "hello");
 
-            RegistrySettings.Default.Server = "localhost";
-            RegistrySettings.Default.useSSL = false;
-            RegistrySettings.Default.Username = StandIn.User;
-            RegistrySettings.Default.RememberPassword = false;
-            RegistrySettings.Default.Password = String.Empty;
-            RegistrySettings.Default.HideLoginBoxOnStart = false;
+            // The user's own settings come back after each test.
+            _saved = new object[] { _registry.Server, _registry.Port, _registry.useSSL, _registry.Username, _registry.RememberPassword, _registry.Password, _registry.HideLoginBoxOnStart, Settings.Default.IgnoreUpgradeTo };
+            _registry.Server = "localhost";
+            _registry.useSSL = false;
+            _registry.Username = StandIn.User;
+            _registry.RememberPassword = false;
+            _registry.Password = String.Empty;
+            _registry.HideLoginBoxOnStart = false;
             Settings.Default.IgnoreUpgradeTo = String.Empty;
 
             _answerDialogs.Tick += (sender, e) =>
@@ -53,11 +57,21 @@ namespace IxriTix.Tests
             if (_form != null)
                 _form.Close();
             Directory.Delete(_local, true);
+
+            _registry.Server = (string)_saved[0];
+            _registry.Port = (int)_saved[1];
+            _registry.useSSL = (bool)_saved[2];
+            _registry.Username = (string)_saved[3];
+            _registry.RememberPassword = (bool)_saved[4];
+            _registry.Password = (string)_saved[5];
+            _registry.HideLoginBoxOnStart = (bool)_saved[6];
+            Settings.Default.IgnoreUpgradeTo = (string)_saved[7];
+            Settings.Default.Save();
         }
 
         private mainForm Open(StandIn standIn)
         {
-            RegistrySettings.Default.Port = standIn.Port;
+            _registry.Port = standIn.Port;
             _form = new mainForm();
             _form.Show();
             Application.DoEvents();
@@ -167,9 +181,9 @@ namespace IxriTix.Tests
         {
             using (var standIn = new StandIn(StandIn.Trips))
             {
-                RegistrySettings.Default.RememberPassword = true;
-                RegistrySettings.Default.Password = StandIn.Password;
-                RegistrySettings.Default.HideLoginBoxOnStart = true;
+                _registry.RememberPassword = true;
+                _registry.Password = StandIn.Password;
+                _registry.HideLoginBoxOnStart = true;
 
                 Open(standIn);
 
