@@ -99,12 +99,7 @@ namespace IxriTix
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (_connection != null)
-            {
-                _connection.UploadMgr.CancelAll(this);
-                _connection.Dispose();
-                _connection = null;
-            }
+            Disconnect();
             Settings.Default.Save();
 
             base.OnFormClosing(e);
@@ -189,6 +184,9 @@ namespace IxriTix
             LoadServerTree();
         }
 
+        /// <summary>
+        /// Cancels the queue and disposes the Connection, which logs out.
+        /// </summary>
         private void Disconnect()
         {
             if (_connection == null)
@@ -198,11 +196,7 @@ namespace IxriTix
             _connection.Dispose();
             _connection = null;
             _jobs.Clear();
-            serverTree.Nodes.Clear();
-            lock (_albumNodes)
-            {
-                _albumNodes.Clear();
-            }
+            ClearServerTree();
             UpdateButtons();
         }
 
@@ -300,21 +294,25 @@ namespace IxriTix
             }
         }
 
-        private void LoadServerTree()
+        private void ClearServerTree()
         {
             serverTree.Nodes.Clear();
             lock (_albumNodes)
             {
                 _albumNodes.Clear();
             }
+        }
 
+        private void LoadServerTree()
+        {
+            ClearServerTree();
             _serverNode = serverTree.Nodes.Add(_connection.Server, _connection.Server);
             _serverNode.ImageKey = _serverNode.SelectedImageKey = _remoteIcons.GetIcon(_connection.Server, IconListManager.VOLUME);
             lock (_albumNodes)
             {
                 _albumNodes[0] = _serverNode;
             }
-            ShowServerError(() => SyncServerNode(_serverNode));
+            RunShowingErrors(() => SyncServerNode(_serverNode));
             _serverNode.Expand();
             serverTree.SelectedNode = _serverNode;
             UpdateButtons();
@@ -392,7 +390,7 @@ namespace IxriTix
                 Forget(child);
         }
 
-        private void ShowServerError(Action action)
+        private void RunShowingErrors(Action action)
         {
             try
             {
@@ -411,7 +409,7 @@ namespace IxriTix
         private void serverTree_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             if (e.Node != _serverNode && !IsLoaded(e.Node))
-                ShowServerError(() => SyncServerNode(e.Node));
+                RunShowingErrors(() => SyncServerNode(e.Node));
         }
 
         private void refreshButton_Click(object sender, EventArgs e)
@@ -442,9 +440,15 @@ namespace IxriTix
             }
         }
 
-        private bool CanRename(AlbumSummary album)
+        /// <summary>
+        /// An album as the permissions and its own flag allow; a file unless both refuse.
+        /// </summary>
+        private bool CanRename(TreeNode node)
         {
-            return album.m_bCanRename && ((album.m_nParentID == 0) ? _connection.CanRenameRootAlbum : _connection.CanRenameSubAlbum);
+            AlbumSummary album = node.Tag as AlbumSummary;
+            AssetSummary asset = node.Tag as AssetSummary;
+            return (album != null && album.m_bCanRename && ((album.m_nParentID == 0) ? _connection.CanRenameRootAlbum : _connection.CanRenameSubAlbum))
+                || (asset != null && (_connection.CanRenameAsset || asset.m_bCanRename));
         }
 
         /// <summary>
@@ -464,8 +468,7 @@ namespace IxriTix
                     || (album != null && (local is DirectoryInfo ? album.m_bCanCreateUnder : album.m_bCanUploadHere)));
             newFolderButton.Enabled = (top && _connection.CanCreateRootAlbum)
                 || (album != null && _connection.CanCreateSubAlbum && album.m_bCanCreateUnder);
-            renameButton.Enabled = (album != null && CanRename(album))
-                || (asset != null && (_connection.CanRenameAsset || asset.m_bCanRename));
+            renameButton.Enabled = connected && serverTree.SelectedNode != null && CanRename(serverTree.SelectedNode);
             deleteButton.Enabled = (album != null && album.m_bCanDelete && ((album.m_nParentID == 0) ? _connection.CanDeleteRootAlbum : _connection.CanDeleteSubAlbum))
                 || (asset != null && (_connection.CanDeleteAsset || asset.m_bCanDelete));
             quotaButton.Enabled = connected && _connection.CanSeeQuota;
@@ -489,7 +492,7 @@ namespace IxriTix
 
             // What the album holds is loaded first: the Connection adds new albums to it.
             destination.Expand();
-            ShowServerError(() => _connection.UploadMgr.UploadFiles(new FileSystemInfo[] { local }, destination.Tag as AlbumSummary, destination == _serverNode));
+            RunShowingErrors(() => _connection.UploadMgr.UploadFiles(new FileSystemInfo[] { local }, destination.Tag as AlbumSummary, destination == _serverNode));
         }
 
         private void newFolderButton_Click(object sender, EventArgs e)
@@ -510,12 +513,7 @@ namespace IxriTix
 
         private void serverTree_BeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
-            if (e.Node == _newFolderNode)
-                return;
-
-            AlbumSummary album = e.Node.Tag as AlbumSummary;
-            AssetSummary asset = e.Node.Tag as AssetSummary;
-            e.CancelEdit = !((album != null && CanRename(album)) || (asset != null && (_connection.CanRenameAsset || asset.m_bCanRename)));
+            e.CancelEdit = (e.Node != _newFolderNode) && !CanRename(e.Node);
         }
 
         /// <summary>
@@ -535,14 +533,14 @@ namespace IxriTix
                 node.Remove();
                 string name = e.Label ?? node.Text;
                 if (parent == _serverNode)
-                    ShowServerError(() => _connection.UploadMgr.CreateNewRootAlbum(name));
+                    RunShowingErrors(() => _connection.UploadMgr.CreateNewRootAlbum(name));
                 else
-                    ShowServerError(() => _connection.UploadMgr.CreateNewSubAlbum((AlbumSummary)parent.Tag, name));
+                    RunShowingErrors(() => _connection.UploadMgr.CreateNewSubAlbum((AlbumSummary)parent.Tag, name));
             }
             else if (e.Label != null && node.Tag is AlbumSummary)
-                ShowServerError(() => _connection.UploadMgr.RenameAlbum((AlbumSummary)node.Tag, e.Label));
+                RunShowingErrors(() => _connection.UploadMgr.RenameAlbum((AlbumSummary)node.Tag, e.Label));
             else if (e.Label != null && node.Tag is AssetSummary)
-                ShowServerError(() => _connection.UploadMgr.RenameAsset((AssetSummary)node.Tag, e.Label));
+                RunShowingErrors(() => _connection.UploadMgr.RenameAsset((AssetSummary)node.Tag, e.Label));
         }
 
         private void deleteButton_Click(object sender, EventArgs e)
@@ -557,9 +555,9 @@ namespace IxriTix
                 return;
 
             if (album != null)
-                ShowServerError(() => _connection.UploadMgr.DeleteAlbum(album));
+                RunShowingErrors(() => _connection.UploadMgr.DeleteAlbum(album));
             else
-                ShowServerError(() => _connection.UploadMgr.DeleteAsset((AssetSummary)node.Tag));
+                RunShowingErrors(() => _connection.UploadMgr.DeleteAsset((AssetSummary)node.Tag));
         }
 
         private void quotaButton_Click(object sender, EventArgs e)
@@ -572,7 +570,7 @@ namespace IxriTix
 
         private void myPicturesButton_Click(object sender, EventArgs e)
         {
-            ShowServerError(() =>
+            RunShowingErrors(() =>
             {
                 MyPicturesButtonDetails details;
                 _connection.MyPictures(out details);
@@ -582,7 +580,7 @@ namespace IxriTix
 
         private void pendingFilesButton_Click(object sender, EventArgs e)
         {
-            ShowServerError(() =>
+            RunShowingErrors(() =>
             {
                 PendingFilesButtonDetails details;
                 _connection.PendingFiles(out details);
@@ -606,9 +604,24 @@ namespace IxriTix
 
         #region Jobs
 
+        /// <summary>
+        /// Job events come from worker threads, some after the window has closed.
+        /// </summary>
+        private void OnUiThread(MethodInvoker action)
+        {
+            try
+            {
+                BeginInvoke(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The window has closed.
+            }
+        }
+
         private void AddWaitCursor()
         {
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 if (++_waitCursors == 1)
                     Cursor = Cursors.WaitCursor;
@@ -617,7 +630,7 @@ namespace IxriTix
 
         private void RemoveWaitCursor()
         {
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 if (--_waitCursors == 0)
                     Cursor = Cursors.Default;
@@ -642,7 +655,7 @@ namespace IxriTix
                 queued.ProgressChanged += (s, progress) => ShowJob(queued, String.Format("{0}%", progress.ProgressPercentage));
             }
             List<IJob> jobs = new List<IJob>(e.Jobs);
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 foreach (IJob job in jobs)
                     _jobs.Add(job);
@@ -654,7 +667,7 @@ namespace IxriTix
         /// </summary>
         private void ShowJob(IJob job, string state)
         {
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 job.Tag = Describe(job, state);
                 int row = _jobs.IndexOf(job);
@@ -675,13 +688,13 @@ namespace IxriTix
         private void JobSuccess(IJobManager sender, JobSuccessEventArgs e)
         {
             IJob job = e.Job;
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 _jobs.Remove(job);
                 if (_connection == null)
                     return;
 
-                ShowServerError(() => SyncServerNode(_serverNode));
+                RunShowingErrors(() => SyncServerNode(_serverNode));
                 if (job.ParentNode != null && job.ParentNode.TreeView == serverTree)
                     job.ParentNode.Expand();
                 UpdateButtons();
@@ -695,7 +708,7 @@ namespace IxriTix
 
         private void QueueChanged()
         {
-            BeginInvoke((MethodInvoker)delegate
+            OnUiThread(delegate
             {
                 for (int row = 0; row < _jobs.Count; row++)
                     _jobs[row] = _jobs[row];
@@ -719,7 +732,7 @@ namespace IxriTix
         /// </summary>
         public void RetryEverything_Click()
         {
-            foreach (IJob job in _jobs.Where(j => j.Status == JobStatus.Failed || j.Status == JobStatus.Cancelled).ToList())
+            foreach (IJob job in _jobs.ToList())
                 Retry(job);
         }
 
