@@ -234,7 +234,7 @@ namespace ImsServer
                     break;
 
                 case "RenameAlbum":
-                    if (!FindAlbum(args["nAlbumID"], r, out album))
+                    if (!FindAlbum(args["nAlbumID"], r, out album, false))
                         break;
                     if (!Store.NameFree(args["strNewName"], album.ParentId))
                         r.Result("OK", "BAD_ALBUMNAME").Part("album", null);
@@ -246,7 +246,7 @@ namespace ImsServer
                     break;
 
                 case "DeleteAlbum":
-                    if (FindAlbum(args["nAlbumID"], r, out album))
+                    if (FindAlbum(args["nAlbumID"], r, out album, false))
                         r.Part("nBytesFreed", Store.DeleteAlbum(album));
                     break;
 
@@ -288,15 +288,15 @@ namespace ImsServer
 
         /// <summary>
         /// Sets the result: OK when the album exists, ALBUM_NO_ID or ALBUM_NOT_FOUND otherwise.
-        /// Album 0 is the top level.
+        /// Album 0 is the top level, which can be listed and added to but not renamed or deleted.
         /// </summary>
-        private bool FindAlbum(string id, Response r, out Album album)
+        private bool FindAlbum(string id, Response r, out Album album, bool topLevel = true)
         {
             album = null;
             long n;
             if (!long.TryParse(id, out n) || n < 0)
                 r.Result("OK", "ALBUM_NO_ID");
-            else if (n == 0)
+            else if (n == 0 && topLevel)
                 album = new Album { Id = 0 };
             else if (!Store.Albums.TryGetValue(n, out album))
                 r.Result("OK", "ALBUM_NOT_FOUND");
