@@ -15,9 +15,6 @@ namespace ImsServer
     public class Server : IDisposable
     {
         public const string Namespace = "urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/";
-        private const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
-        private const string EncodingNs = "http://schemas.xmlsoap.org/soap/encoding/";
-        private const string XsiNs = "http://www.w3.org/2001/XMLSchema-instance";
         private const string Cookie = "IMSSESSION";
 
         public readonly Options Options;
@@ -124,7 +121,7 @@ namespace ImsServer
             var request = new XmlDocument();
             request.Load(context.Request.InputStream);
             var ns = new XmlNamespaceManager(request.NameTable);
-            ns.AddNamespace("soap", SoapNs);
+            ns.AddNamespace("soap", Response.SoapNs);
             XmlElement call = request.SelectSingleNode("/soap:Envelope/soap:Body/*", ns) as XmlElement;
             var args = call.ChildNodes.OfType<XmlElement>().ToDictionary(e => e.LocalName, e => e.InnerText);
 
@@ -350,7 +347,7 @@ namespace ImsServer
                     action = "ALBUM_NOT_FOUND";
                 else if (data == null)
                     action = "UPLOAD_FAILED";
-                else if (string.IsNullOrEmpty(fileName) || fileName.IndexOfAny(new[] { '/', '\\', '\0' }) >= 0 || Store.ChildAlbums(id).Any(a => a.Name == fileName))
+                else if (!Store.ValidName(fileName) || Store.ChildAlbums(id).Any(a => a.Name == fileName))
                     action = "BAD_FILENAME";
                 else if (data.Length > Options.MaxFileSize)
                     action = "UPLOAD_FAILED";

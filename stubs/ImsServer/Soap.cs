@@ -40,21 +40,21 @@ namespace ImsServer
             w.WriteStartElement(name);
             if (Items != null)
             {
-                w.WriteAttributeString("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance", "soapenc:Array");
-                w.WriteAttributeString("soapenc", "arrayType", "http://schemas.xmlsoap.org/soap/encoding/", string.Format("tns:{0}[{1}]", TypeName, Items.Count));
+                w.WriteAttributeString("xsi", "type", Response.XsiNs, "soapenc:Array");
+                w.WriteAttributeString("soapenc", "arrayType", Response.EncodingNs, string.Format("tns:{0}[{1}]", TypeName, Items.Count));
                 foreach (Value item in Items)
                     item.Write(w, "item");
             }
             else if (Scalar == null && TypeName != null)
             {
-                w.WriteAttributeString("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance", "tns:" + TypeName);
+                w.WriteAttributeString("xsi", "type", Response.XsiNs, "tns:" + TypeName);
                 foreach (var member in Members)
                     member.Value.Write(w, member.Key);
             }
             else
             {
                 string xsdType = Scalar is long ? "xsd:long" : Scalar is bool ? "xsd:boolean" : TypeName != null ? "tns:" + TypeName : "xsd:string";
-                w.WriteAttributeString("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance", xsdType);
+                w.WriteAttributeString("xsi", "type", Response.XsiNs, xsdType);
                 w.WriteString(Scalar is bool ? ((bool)Scalar ? "true" : "false") : Convert.ToString(Scalar));
             }
             w.WriteEndElement();
@@ -67,6 +67,10 @@ namespace ImsServer
     /// </summary>
     public class Response
     {
+        public const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
+        public const string EncodingNs = "http://schemas.xmlsoap.org/soap/encoding/";
+        public const string XsiNs = "http://www.w3.org/2001/XMLSchema-instance";
+
         private readonly string _call;
         private string _api = "OK";
         private string _action = "OK";
@@ -115,13 +119,13 @@ namespace ImsServer
             var stream = new MemoryStream();
             using (XmlWriter w = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
             {
-                w.WriteStartElement("soap", "Envelope", "http://schemas.xmlsoap.org/soap/envelope/");
-                w.WriteAttributeString("xmlns", "soapenc", null, "http://schemas.xmlsoap.org/soap/encoding/");
-                w.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
+                w.WriteStartElement("soap", "Envelope", Response.SoapNs);
+                w.WriteAttributeString("xmlns", "soapenc", null, Response.EncodingNs);
+                w.WriteAttributeString("xmlns", "xsi", null, Response.XsiNs);
                 w.WriteAttributeString("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
                 w.WriteAttributeString("xmlns", "tns", null, Server.Namespace);
-                w.WriteStartElement("soap", "Body", "http://schemas.xmlsoap.org/soap/envelope/");
-                w.WriteAttributeString("soap", "encodingStyle", "http://schemas.xmlsoap.org/soap/envelope/", "http://schemas.xmlsoap.org/soap/encoding/");
+                w.WriteStartElement("soap", "Body", Response.SoapNs);
+                w.WriteAttributeString("soap", "encodingStyle", Response.SoapNs, Response.EncodingNs);
                 w.WriteStartElement("tns", _call + "Response", Server.Namespace);
 
                 new Value(resultType).Add("APIResponse", new Value("APIResultCodes", _api))
@@ -133,7 +137,7 @@ namespace ImsServer
                     else
                     {
                         w.WriteStartElement(part.Key);
-                        w.WriteAttributeString("xsi", "nil", "http://www.w3.org/2001/XMLSchema-instance", "true");
+                        w.WriteAttributeString("xsi", "nil", Response.XsiNs, "true");
                         w.WriteEndElement();
                     }
                 }

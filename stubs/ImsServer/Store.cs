@@ -97,12 +97,19 @@ namespace ImsServer
         }
 
         /// <summary>
-        /// A name is refused when it is empty, names no single entry of a folder, or is taken in
-        /// the same album.
+        /// A name must be one entry of a folder: not empty, not "." or "..", no path separator.
+        /// </summary>
+        public static bool ValidName(string name)
+        {
+            return !string.IsNullOrWhiteSpace(name) && name != "." && name != ".." && name.IndexOfAny(new[] { '/', '\\', '\0' }) < 0;
+        }
+
+        /// <summary>
+        /// A valid name that no album or file in the same album has yet.
         /// </summary>
         public bool NameFree(string name, long album)
         {
-            if (string.IsNullOrWhiteSpace(name) || name == "." || name == ".." || name.IndexOfAny(new[] { '/', '\\', '\0' }) >= 0)
+            if (!ValidName(name))
                 return false;
             return !ChildAlbums(album).Any(a => a.Name == name) && !ChildAssets(album).Any(a => a.FileName == name);
         }
