@@ -154,6 +154,9 @@ namespace IxriTix
             }
             catch (VersionMismatchException)
             {
+                // The user chose to download or exit: the program ends.
+                Close();
+                return;
             }
             catch (UserVisableException error)
             {

@@ -14,7 +14,8 @@ namespace IxriTix.Tests
 {
     /// <summary>
     /// The main window driven through its own controls and handlers, against the server stand-in,
-    /// on the test's thread. Dialogs it opens are recorded by their caption and answered.
+    /// on the test's thread. Dialogs it opens are recorded by their caption and answered: the
+    /// version question as its Exit choice answers, the others with Yes.
     /// </summary>
     public class MainFormTests : IDisposable
     {
@@ -45,7 +46,7 @@ namespace IxriTix.Tests
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
                     _dialogs.Add(dialog.Text);
-                    dialog.DialogResult = DialogResult.Yes;
+                    dialog.DialogResult = (dialog is NewVersion) ? DialogResult.Abort : DialogResult.Yes;
                 }
             };
             _answerDialogs.Start();
@@ -193,7 +194,7 @@ namespace IxriTix.Tests
         }
 
         [Fact]
-        public void TheVersionQuestionIsSkippedOnlyForIgnoreUpgradeTo()
+        public void TheVersionQuestionIsSkippedOnlyForIgnoreUpgradeToAndExitEndsTheProgram()
         {
             using (var standIn = new StandIn("--latest-version", "7.0.0.0", "--compatible", "true"))
             {
@@ -206,7 +207,7 @@ namespace IxriTix.Tests
                 Settings.Default.IgnoreUpgradeTo = "6.9.0.0";
                 LogIn(standIn);
                 Assert.Equal(new[] { "New version available for download" }, _dialogs);
-                Assert.True(_form.loginBox.Visible);
+                Assert.True(_form.IsDisposed);
             }
         }
 
