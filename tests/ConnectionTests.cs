@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using IxriTix.DorreTro;
 using IxriTix.JobManager;
@@ -38,6 +43,70 @@ namespace IxriTix.Tests
         private static void AssertSucceeded(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<IJob, Exception>> ended)
         {
             Assert.All(ended, e => Assert.Null(e.Value));
+        }
+
+        /// <summary>
+        /// An HTTP proxy on a free loopback port: it answers 407 until a request carries
+        /// Proxy-Authorization, then forwards it to the stand-in with the stand-in's own Host and
+        /// closes the connection. Each request's Proxy-Authorization, or an empty string, goes into
+        /// seen.
+        /// </summary>
+        private static TcpListener StartProxy(int port, List<string> seen)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        using (NetworkStream stream = client.GetStream())
+                        {
+                            // The client asks again on the same connection after a 407.
+                            while (true)
+                            {
+                                string head = "";
+                                for (int next; !head.EndsWith("\r\n\r\n") && (next = stream.ReadByte()) >= 0; )
+                                    head += (char)next;
+                                if (!head.EndsWith("\r\n\r\n"))
+                                    break;
+                                Match length = Regex.Match(head, "^Content-Length: (\\d+)", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                                byte[] body = new byte[length.Success ? int.Parse(length.Groups[1].Value) : 0];
+                                for (int read = 0; read < body.Length; read += stream.Read(body, read, body.Length - read))
+                                {
+                                }
+                                string authorization = Regex.Match(head, "^Proxy-Authorization: (.*)\r$", RegexOptions.Multiline | RegexOptions.IgnoreCase).Groups[1].Value;
+                                lock (seen)
+                                    seen.Add(authorization);
+                                if (authorization == "")
+                                {
+                                    byte[] challenge = Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"\r\nContent-Length: 0\r\n\r\n");
+                                    stream.Write(challenge, 0, challenge.Length);
+                                    continue;
+                                }
+
+                                head = Regex.Replace(head, "^(Host|Connection|Proxy-[^:]*): .*\r\n", "", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                                head = Regex.Replace(head, "^(\\S+ )http://[^/]+", "$1").Replace("\r\n\r\n", "\r\nHost: localhost:" + port + "\r\nConnection: close\r\n\r\n");
+                                using (TcpClient server = new TcpClient("127.0.0.1", port))
+                                using (NetworkStream forward = server.GetStream())
+                                {
+                                    byte[] request = Encoding.ASCII.GetBytes(head).Concat(body).ToArray();
+                                    forward.Write(request, 0, request.Length);
+                                    forward.CopyTo(stream);
+                                }
+                                break;
+                            }
+                        }
+                    }
+                }
+                catch (SocketException)
+                {
+                    // The test has stopped the proxy.
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
         }
 
         [Fact]
@@ -253,6 +322,35 @@ namespace IxriTix.Tests
                 port = standIn.Port;
             }
             Assert.Throws<ConnectionErrorException>(() => new Connection("localhost", StandIn.User, StandIn.Password, port, false, null, null));
+        }
+
+        [Fact]
+        public void AProxyThatAsksForAPasswordGetsTheConnectionsCredentials()
+        {
+            string proxySetting = Environment.GetEnvironmentVariable("http_proxy");
+            string authSetting = Environment.GetEnvironmentVariable("IMS_HTTP_AUTH");
+            var seen = new List<string>();
+            using (var standIn = new StandIn(StandIn.Trips))
+            {
+                TcpListener proxy = StartProxy(standIn.Port, seen);
+                try
+                {
+                    // Mono sends no request for localhost through a proxy.
+                    Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "/");
+                    Environment.SetEnvironmentVariable("IMS_HTTP_AUTH", "proxyuser:proxypw");
+                    using (var connection = new Connection("ims.example", StandIn.User, StandIn.Password, standIn.Port, false, null, null))
+                    {
+                        Assert.Equal(new[] { "Notes", "Trips" }, connection.RootAlbums.Select(a => a.m_strName).OrderBy(n => n));
+                    }
+                    Assert.Contains("Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("proxyuser:proxypw")), seen);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("http_proxy", proxySetting);
+                    Environment.SetEnvironmentVariable("IMS_HTTP_AUTH", authSetting);
+                    proxy.Stop();
+                }
+            }
         }
     }
 }

@@ -8,8 +8,9 @@ namespace IxriTix.DorreTro {
     using System.Xml.Serialization;
     
     /// <summary>
-    /// The 1.2 SOAP client of the upload tool service (rpc/encoded). Every request it sends is
-    /// passed through MangleWebRequest.
+    /// The 1.2 SOAP client of the upload tool service (rpc/encoded). Every request it sends, and
+    /// every upload, is passed through MangleWebRequest, which sends it through the service's proxy
+    /// and answers the proxy's challenge, as the server's, with the service's credentials.
     /// </summary>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.6.1067.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -30,6 +31,8 @@ namespace IxriTix.DorreTro {
             request.KeepAlive = keepAlive;
             request.CookieContainer = cookies;
             request.Credentials = this.Credentials;
+            this.Proxy.Credentials = this.Credentials;
+            request.Proxy = this.Proxy;
         }
         
         [System.Web.Services.Protocols.SoapRpcMethodAttribute("urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/#CheckVersion", RequestElementName="CheckVersion", RequestNamespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/", ResponseElementName="CheckVersionResponse", ResponseNamespace="urn:http://www.dorretro.example/imssoap/imsuploadtoolservice-1.2/")]

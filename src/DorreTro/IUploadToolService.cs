@@ -15,8 +15,8 @@ namespace IxriTix.DorreTro
         ICredentials Credentials { get; set; }
 
         /// <summary>
-        /// Gives a request of this service, or an upload beside it, the service's cookies and
-        /// credentials, so it rides the same server session.
+        /// Gives a request of this service, or an upload beside it, the service's cookies,
+        /// credentials and proxy, so it rides the same server session through the same proxy.
         /// </summary>
         void MangleWebRequest(HttpWebRequest request, bool keepAlive, CookieContainer cookies);
 
