@@ -333,7 +333,7 @@ namespace IxriTix
             foreach (AlbumSummary album in (id == 0) ? _connection.RootAlbums : _connection.GetChildAlbums(id))
             {
                 TreeNode child = ServerNode(node, "a" + album.m_nAlbumID, album.m_strName, album, _remoteIcons.GetFolderIcon());
-                if (child.Nodes.Count == 0 && album.m_bHasChildren)
+                if (child.Parent == null && album.m_bHasChildren)
                     child.Nodes.Add(String.Empty);
                 wanted.Add(child);
             }

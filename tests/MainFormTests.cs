@@ -229,6 +229,21 @@ namespace IxriTix.Tests
         }
 
         [Fact]
+        public void AFileUploadedIntoAnOpenedEmptyAlbumShowsInTheTree()
+        {
+            using (var standIn = new StandIn(StandIn.Trips))
+            {
+                LogIn(standIn);
+                SelectServer("Trips", "Spain");
+                SelectLocal(Path.Combine(_local, "Holiday", "a.txt"));
+
+                _form.uploadButton.PerformClick();
+
+                Pump(() => ServerNode("Trips", "Spain", "a.txt") != null);
+            }
+        }
+
+        [Fact]
         public void ANewFolderARenameAndADeleteShowInTheTree()
         {
             using (var standIn = new StandIn(StandIn.Trips))
