@@ -64,7 +64,8 @@ namespace IxriTix.Tests
                         using (TcpClient client = listener.AcceptTcpClient())
                         using (NetworkStream stream = client.GetStream())
                         {
-                            // The client asks again on the same connection after a 407.
+                            // Every request the client sends on the connection, until it closes it: it asks again
+                            // on the same connection after a 407, and keeps it for the next request.
                             while (true)
                             {
                                 string head = "";
@@ -96,7 +97,6 @@ namespace IxriTix.Tests
                                     forward.Write(request, 0, request.Length);
                                     forward.CopyTo(stream);
                                 }
-                                break;
                             }
                         }
                     }
