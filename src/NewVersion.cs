@@ -20,7 +20,13 @@ namespace IxriTix
             // exit.
             ignoreAlways.Enabled = canIgnore;
             ignoreOnce.Enabled = canIgnore;
-            download.Enabled = newVersionURL.StartsWith("http://");
+            download.Enabled = newVersionURL.StartsWith("http://") || newVersionURL.StartsWith("https://");
+            if (!download.Enabled)
+            {
+                // A disabled choice must not stay the checked one, or OK would still launch the
+                // address.
+                exit.Checked = true;
+            }
 
             if (canIgnore)
             {

@@ -209,6 +209,12 @@ namespace IxriTix.Tests
                 Assert.Equal(new[] { "New version available for download" }, _dialogs);
                 Assert.True(_form.IsDisposed);
             }
+
+            // Only a web address may be downloaded; for any other the question starts on Exit.
+            using (var question = new NewVersion("7.0.0.0", "/bin/true", true))
+                Assert.Equal("exit", question.Controls.OfType<RadioButton>().Single(r => r.Checked).Name);
+            using (var question = new NewVersion("7.0.0.0", "https://localhost/download", true))
+                Assert.True(question.Controls["download"].Enabled);
         }
 
         [Fact]
