@@ -248,6 +248,8 @@ namespace IxriTix
                     throw new BadFileNameException();
                 case RenameAssetResultCodes.OK:
                     break;
+                default:
+                    throw new UnknownErrorException();
             }
         }
 
@@ -2596,12 +2598,12 @@ namespace IxriTix
             }
 
             /// <summary>
-            /// The last step divides by 1000. For example 5,368,709,120 bytes → 5,242,880 KB → 5120
-            /// MB → 5.12.
+            /// Each step divides by 1024. For example 5,368,709,120 bytes → 5,242,880 KB → 5120
+            /// MB → 5.
             /// </summary>
             static public double ToGigabytes(Int64 bytes)
             {
-                return ToMegabytes(bytes) / 1000;
+                return ToMegabytes(bytes) / 1024;
             }
         }
 

@@ -63,7 +63,10 @@ namespace IxriTix
                 }
 
                 // Stored as a bitmap keyed by the full path, separate from the per-extension keys.
-                DoAddIcon(filePath, IconReader.GetRealFileIcon(filePath).ToBitmap());
+                using (System.Drawing.Icon icon = IconReader.GetRealFileIcon(filePath))
+                {
+                    DoAddIcon(filePath, icon.ToBitmap());
+                }
                 if (i.Exists)
                     _writeTime[filePath] = i.LastWriteTimeUtc;
                 return filePath;

@@ -30,8 +30,8 @@ namespace IxriTix
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            // Divides by 1048576000 (1000 x 1024 x 1024), so 2097152000 bytes shows as "2.000 GB".
-            string quotaText = string.Format("Total: {0:f3} GB\nUsed: {1:f3} GB", total / 1048576000f, used / 1048576000f);
+            // Divides by 1073741824 (1024 x 1024 x 1024), so 2147483648 bytes shows as "2.000 GB".
+            string quotaText = string.Format("Total: {0:f3} GB\nUsed: {1:f3} GB", total / 1073741824f, used / 1073741824f);
             string filesText = string.Format("{0} Files", files);
             float quotaHeight = e.Graphics.MeasureString(quotaText, Font).Height;
             SizeF filesSize = e.Graphics.MeasureString(filesText, Font);
@@ -44,7 +44,10 @@ namespace IxriTix
             // Background gradient
             using (Brush background = new LinearGradientBrush(new Point(0, Height), new Point(Width, 0), Color.FromArgb(200, 200, 255), Color.White))
             {
-                e.Graphics.FillRegion(background, new Region(new Rectangle(new Point(0, 0), Size)));
+                using (Region region = new Region(new Rectangle(new Point(0, 0), Size)))
+                {
+                    e.Graphics.FillRegion(background, region);
+                }
             }
 
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
