@@ -2327,23 +2327,23 @@ namespace IxriTix
                         _queued.CopyTo(todo, 0);
                     }
 
-                    foreach (IJob readanyA in todo)
+                    foreach (IJob queuedJob in todo)
                     {
                         // Running jobs count toward the limit too, so with 4 already running
                         // nothing new starts in this pass.
                         if (toClear >= _concurrency)
                             break;
-                        InternalJob readany = readanyA as InternalJob;
+                        InternalJob job = queuedJob as InternalJob;
                         // A job whose lock is busy for 2 s is passed over in this pass, not waited
                         // on.
-                        if (Monitor.TryEnter(readany._lock, 2000))
+                        if (Monitor.TryEnter(job._lock, 2000))
                         {
                             try
                             {
-                                switch (readany.Status)
+                                switch (job.Status)
                                 {
                                     case JobStatus.Running:
-                                        completedJobsInBatch[readany] = true;
+                                        completedJobsInBatch[job] = true;
                                         toClear++;
                                         continue;
 
@@ -2351,15 +2351,15 @@ namespace IxriTix
                                     case JobStatus.Failed:
                                     case JobStatus.Skipped:
                                     case JobStatus.Cancelled:
-                                        toRemove.Add(readany);
+                                        toRemove.Add(job);
                                         continue;
 
                                     // NotReady jobs fall to the default branch below and are never
                                     // started until their Tag is set.
                                     case JobStatus.NotTried:
-                                        if ((readany.Prerequisite != null))
+                                        if ((job.Prerequisite != null))
                                         {
-                                            InternalJob preReq = readany.Prerequisite as InternalJob;
+                                            InternalJob preReq = job.Prerequisite as InternalJob;
                                             switch (preReq.Status)
                                             {
                                                 case JobStatus.Failed:
@@ -2373,14 +2373,14 @@ namespace IxriTix
                                                     // Marking the job Skipped makes its own dependants
                                                     // skip on a later pass, so a failed folder cancels
                                                     // its whole subtree one level per pass.
-                                                    readany.Status = JobStatus.Skipped;
-                                                    errors.Add(new IxriTix.JobManager.JobErrorEventArgs(readany, e));
+                                                    job.Status = JobStatus.Skipped;
+                                                    errors.Add(new IxriTix.JobManager.JobErrorEventArgs(job, e));
                                                     continue;
                                                 case JobStatus.Succeeded:
                                                     // A prerequisite recorded in completedJobsInBatch
                                                     // during this pass holds the dependant back;
                                                     // otherwise it breaks out and starts.
-                                                    if (!completedJobsInBatch.ContainsKey(readany.Prerequisite))
+                                                    if (!completedJobsInBatch.ContainsKey(job.Prerequisite))
                                                         break;
                                                     continue;
                                                 // A prerequisite still running, queued or not ready
@@ -2396,11 +2396,11 @@ namespace IxriTix
                             }
                             finally
                             {
-                                Monitor.Exit(readany._lock);
+                                Monitor.Exit(job._lock);
                             }
                             // Start runs outside the job lock, which was released in the finally
                             // above.
-                            if (readany.Start())
+                            if (job.Start())
                                 toClear++;
 
                         }
@@ -2482,9 +2482,9 @@ namespace IxriTix
                         todo = new IJob[_inprogress.Count]; //to avoid collection modified errors
                         _inprogress.CopyTo(todo, 0);
                     }
-                    foreach (IJob thing in todo)
+                    foreach (IJob job in todo)
                     {
-                        InternalJob inprogress = thing as InternalJob;
+                        InternalJob inprogress = job as InternalJob;
                         inprogress.Cancel();
                     }
 
@@ -2496,9 +2496,9 @@ namespace IxriTix
                         _queued.CopyTo(todo, 0);
                         _queued.Clear();
                     }
-                    foreach (IJob thing in todo)
+                    foreach (IJob job in todo)
                     {
-                        InternalJob queued = thing as InternalJob;
+                        InternalJob queued = job as InternalJob;
                         queued.Cancel();
                     }
                 }
