@@ -2076,8 +2076,8 @@ namespace IxriTix
 
             private class UploadSubDirectory : UploadDirectory
             {
-                public UploadSubDirectory(JobManagerImp manager, string sourcePath, AlbumSummary destination, InternalJob preRequisite)
-                    : base(manager, sourcePath, destination, preRequisite)
+                public UploadSubDirectory(JobManagerImp manager, string folderName, AlbumSummary destination, InternalJob preRequisite)
+                    : base(manager, folderName, destination, preRequisite)
                 {
                     try
                     {
@@ -2121,8 +2121,8 @@ namespace IxriTix
 
             private class UploadRootDirectory : UploadDirectory
             {
-                public UploadRootDirectory(JobManagerImp manager, string sourcePath)
-                    : base(manager, sourcePath, _rootAlbum, null)
+                public UploadRootDirectory(JobManagerImp manager, string folderName)
+                    : base(manager, folderName, _rootAlbum, null)
                 {
                 }
 
