@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
-using ComCtl = System.Windows.Forms.Integration.WindowsFormsHost;
 
 namespace IxriTix
 {
