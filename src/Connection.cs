@@ -1460,10 +1460,9 @@ namespace IxriTix
                         long now = DateTime.Now.Ticks;
                         long elapsed = now - _lastEvent;
 
-                        // 10,000,000 ticks is one second, so progress events are throttled to
-                        // about one per second. The ratio test lets the last updates above 99%
-                        // through so the display reaches the end.
-                        if (elapsed > 10000000 || (((double)e.BytesSent / (double)e.TotalBytesToSend) > 0.99))
+                        // Progress events are throttled to about one per second. The ratio test
+                        // lets the last updates above 99% through so the display reaches the end.
+                        if (elapsed > TimeSpan.TicksPerSecond || (((double)e.BytesSent / e.TotalBytesToSend) > 0.99))
                         {
                             _ProgressChanged(sender, e);
                             _lastEvent = DateTime.Now.Ticks;
@@ -2430,8 +2429,7 @@ namespace IxriTix
 
             public void CancelAll(object uiThreadControl)
             {
-                Control c = (Control)uiThreadControl;
-                CancelAll(c);
+                CancelAll((Control)uiThreadControl);
             }
             /// <summary>
             /// Cancels in-progress jobs first, then empties the queue and cancels what was waiting.

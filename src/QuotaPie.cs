@@ -68,7 +68,7 @@ namespace IxriTix
                     if (total > 0 && used >= 0 && used <= total)
                     {
                         // Example: used 3 of total 4 gives 270 degrees.
-                        float usedAngle = 360f * ((float)used / (float)total);
+                        float usedAngle = 360f * ((float)used / total);
                         // Whichever share is smaller is drawn as a slice over a full ellipse of
                         // the larger one.
                         if (usedAngle > 180f)
