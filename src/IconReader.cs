@@ -19,7 +19,7 @@ namespace IxriTix
             {
                 // Flags 0 ask the shell to inspect the real file, so the path must exist and be
                 // readable.
-                return _GetIcon(name, 0, 128);
+                return _GetIcon(name, 0, COM.Shell32.FILE_ATTRIBUTE_NORMAL);
             }
             catch (Exception)
             {
